@@ -35,7 +35,7 @@ namespace Sitecore.Fundamentals.Tests
     [InlineData("600", "600")]
     public void DomainSslOnlyModule_AddsHstsOnHttps_RedirectsHttp(String setting, String maxAge)
     {
-      // A new AppDomain whose config file holds the setting, as a site's web.config does.
+      // An AppDomain whose config file holds the setting, as web.config does.
       var config = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "hsts" + setting + ".config");
       File.WriteAllText(config, setting == null ? "<configuration/>" : "<configuration><appSettings><add key='Sitecore.Fundamentals.TLS.HSTS.MaxAge' value='" + setting + "'/></appSettings></configuration>");
       var domain = AppDomain.CreateDomain(config, null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
@@ -63,18 +63,13 @@ namespace Sitecore.Fundamentals.Tests
     #region Error Paths
 
     [Fact]
-    public void NullArguments_Throw()
+    public void NullArgumentsAndMissingRequestOrUrl_Throw()
     {
       Assert.Throws<ArgumentNullException>(() => new SslOnlyModule(null));
       Assert.Throws<ArgumentNullException>(() => new SslOnlyModule().Init(null));
       Assert.Throws<ArgumentNullException>(() => new ServicesConfigurator().Configure(null));
       Assert.Throws<ArgumentNullException>(() => new SslOnlyProcessor().BeginRequest(null));
       Assert.Throws<ArgumentNullException>(() => new DomainSslOnlyProcessor(TimeSpan.Zero).BeginRequest(null));
-    }
-
-    [Fact]
-    public void MissingRequestOrUrl()
-    {
       Assert.Throws<ArgumentException>(() => new SslOnlyProcessor().BeginRequest(new FakeContext(null)));
       Assert.Throws<ArgumentException>(() => new DomainSslOnlyProcessor(TimeSpan.Zero).BeginRequest(new FakeContext(null)));
       Assert.Throws<ArgumentException>(() => new DomainSslOnlyProcessor(TimeSpan.Zero).BeginRequest(new FakeContext(new FakeRequest())));
@@ -96,7 +91,7 @@ namespace Sitecore.Fundamentals.Tests
       AppDomain.CurrentDomain.SetData("http", http.Status + " " + http.Headers["Location"] + " " + http.Headers["Strict-Transport-Security"]);
     }
 
-    // The processor that the module's parameterless constructor, the one ASP.NET calls, hands to BaseHttpModule.
+    // The processor that the constructor ASP.NET calls hands to BaseHttpModule.
     private static IHttpContextProcessor ProcessorOf(BaseHttpModule module)
     {
       var property = typeof(BaseHttpModule).GetProperty("HttpContextProcessor", BindingFlags.Instance | BindingFlags.NonPublic);

@@ -1,0 +1,34 @@
+// Does Sitecore's part for ServicesConfigurator: builds the service container from it, and runs each
+// IHttpContextProcessor it registers on a System.Web request for the URL given.
+using System;
+using System.IO;
+using System.Web;
+using Microsoft.Extensions.DependencyInjection;
+using Sitecore.Fundamentals.DependencyInjection;
+using Sitecore.Fundamentals.Security.Web;
+
+namespace Sitecore.Fundamentals.Example
+{
+  public static class Program
+  {
+    public static void Main(String[] args)
+    {
+      var services = new ServiceCollection();
+      new ServicesConfigurator().Configure(services);
+
+      using (var scope = services.BuildServiceProvider().CreateScope())
+      {
+        foreach (var processor in scope.ServiceProvider.GetServices<IHttpContextProcessor>())
+        {
+          var context = new HttpContextWrapper(new HttpContext(new HttpRequest("", args[0], ""), new HttpResponse(new StringWriter())));
+          processor.BeginRequest(context);
+          Console.WriteLine("{0}: {1}", processor.GetType().Name, context.Response.Status);
+          foreach (String name in context.Response.Headers)
+          {
+            Console.WriteLine("  {0}: {1}", name, context.Response.Headers[name]);
+          }
+        }
+      }
+    }
+  }
+}
