@@ -64,6 +64,7 @@ namespace Sitecore.Fundamentals.Security.Web
           var redirectUrl = String.Format(CultureInfo.InvariantCulture, "https://{0}{1}", requestUrl.Host, requestUrl.PathAndQuery);
           context.Response.Status = "301 Moved Permanently";
           context.Response.AddHeader(HttpResponseHeader.Location.ToString(), redirectUrl);
+          context.Response.End();
           break;
         default:
           break;

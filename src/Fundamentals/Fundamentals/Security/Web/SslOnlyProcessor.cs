@@ -27,6 +27,7 @@ namespace Sitecore.Fundamentals.Security.Web
         var redirectUrl = String.Format(CultureInfo.InvariantCulture, "https://{0}{1}", context.Request.Url.Host, context.Request.Url.PathAndQuery);
         context.Response.Status = "301 Moved Permanently";
         context.Response.AddHeader(HttpResponseHeader.Location.ToString(), redirectUrl);
+        context.Response.End();
       }
     }
 
