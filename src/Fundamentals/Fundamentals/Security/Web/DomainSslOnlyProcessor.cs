@@ -52,7 +52,7 @@ namespace Sitecore.Fundamentals.Security.Web
       {
         case "https":
 
-          // Per RFC 6797 section 6.1 ( https://tools.ietf.org/html/rfc6797#section-6.1.1 ), the header must
+          // Per RFC 6797 section 6.1 ( https://tools.ietf.org/html/rfc6797#section-6.1 ), the header must
           // follow the regex: Strict-Transport-Security = "Strict-Transport-Security" ":" [ directive ] *( ";" [ directive ] ), where directive is a name value pair.
           // And per RFC 6797, section 6.1.1 ( https://tools.ietf.org/html/rfc6797#section-6.1.1 ), max-age must follow the regex: max-age=delta-seconds
           // where delta-seconds is a string of 1+ decimal chars.
