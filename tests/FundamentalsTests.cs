@@ -13,7 +13,7 @@ namespace Sitecore.Fundamentals.Tests
 {
   public class FundamentalsTests
   {
-    #region Jobs
+    #region Behaviour
 
     [Fact]
     public void SslOnlyModule_RedirectsHttp_LeavesHttpsAlone()
